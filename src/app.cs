@@ -839,7 +839,7 @@ public class app : MonoBehaviour
 	{
 		Debug.Log("app_reload");
 
-		StartCoroutine(app_reload_coroutine());
+		StartCoroutine(app_reload_coroutine(apptoken_changed));
 	}
 
 	/// <summary>

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class game_camera : MonoBehaviour
+{
+	public Camera CameraPlayer;
+}
