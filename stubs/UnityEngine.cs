@@ -268,15 +268,14 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// null or a number waits a frame, WaitForSeconds its time, a Coroutine or an AsyncOperation its end.
+		/// null or a number waits a frame, WaitForSeconds its time, a Coroutine its end.
 		/// </summary>
 		internal bool ready()
 		{
 			object current = routine.Current;
 
 			if(engine_loop.frame_count <= frame)        { return false; }
-			if(current is Coroutine      wait_routine) { return wait_routine.done; }
-			if(current is AsyncOperation operation   ) { return operation.isDone; }
+			if(current is Coroutine wait_routine)       { return wait_routine.done; }
 
 			return Time.realtimeSinceStartup >= until;
 		}
