@@ -56,6 +56,7 @@ public static class player
 		ui.message.MessageText    = child<Text>(ui.message.gameObject, "MessageText");
 		ui.minierror              = child<game_minierror>(root, "minierror");
 		ui.minierror.ErrorText    = child<Text>(ui.minierror.gameObject, "ErrorText");
+		ui.minierror.gameObject.SetActive(false);
 		ui.UserName               = child<Text>(root, "UserName");
 		ui.UserCash               = child<Text>(root, "UserCash");
 		ui.UserGold               = child<Text>(root, "UserGold");

@@ -300,6 +300,16 @@ public class app : MonoBehaviour
 			return;
 		}
 
+		// A failed initUser shows the error and stops here; closing it runs init again.
+		JSONObject json = JSONObject.Parse(str);
+
+		if(json.ContainsKey("error") && json.GetBoolean("error"))
+		{
+			ui.loader.trace("AppInit Failed");
+			ui.minierror.Show("CONNECTION ERROR", () => app_reload());
+			return;
+		}
+
 		// Purchasing starts only after the server has answered initUser, and only when payments
 		// were enabled in Start.
 		if(payments)
@@ -446,7 +456,8 @@ public class app : MonoBehaviour
 			{"callback", CallServerThreadData["callback"]},
 			{"form"    , CallServerThreadData["form"    ]},
 			{"extra"   , CallServerThreadData["extra"   ]},
-			{"www"     , CallServerThreadData["www"     ]}
+			{"www"     , CallServerThreadData["www"     ]},
+			{"queue"   , CallServerThreadData["queue"   ]}
 		};
 
 		CallServerThreadData = null;
@@ -472,6 +483,8 @@ public class app : MonoBehaviour
 		      (UnityWebRequest) data["www"     ],
 			      (string) data["queue"   ]
 	     );
+
+		((UnityWebRequest) data["www"]).Dispose();
 	}
 
 	/// <summary>
@@ -608,6 +621,8 @@ public class app : MonoBehaviour
 			}
 
 			CallServerResponse(post, callback, form, extra, www, queue);
+
+			www.Dispose();
 		}
 	}
 

@@ -44,12 +44,14 @@ public class game_cache : MonoBehaviour
 
 			if(www.isNetworkError || www.isHttpError)
 			{
+				www.Dispose();
 				callback(null);
 				yield break;
 			}
 
 			Directory.CreateDirectory(folder());
 			File.WriteAllText(file.path, www.downloadHandler.text);
+			www.Dispose();
 		}
 
 		file.text = File.ReadAllText(file.path);

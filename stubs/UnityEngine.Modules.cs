@@ -107,7 +107,7 @@ namespace UnityEngine.Networking
 	/// <summary>
 	/// A real request through System.Net.Http, sent off the main thread; isDone tells its end.
 	/// </summary>
-	public class UnityWebRequest
+	public class UnityWebRequest : IDisposable
 	{
 		private static HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false });
 
@@ -136,6 +136,14 @@ namespace UnityEngine.Networking
 		public void SendWebRequest()
 		{
 			task = Task.Run(send);
+		}
+
+		/// <summary>
+		/// Releases the download handler; its text can't be read after this.
+		/// </summary>
+		public void Dispose()
+		{
+			downloadHandler = null;
 		}
 
 		private async Task send()

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Boomlagoon.JSON;
 using Xunit;
 
@@ -43,5 +44,28 @@ public class boot_tests : game_test
 		}
 
 		Assert.False(main.Occlusion.enabled);
+	}
+
+	[Fact]
+	public void failed_initUser_shows_the_error_and_closing_it_inits_again()
+	{
+		boot();
+
+		SceneManager.LoadScene("boot");
+		game_server.stop();
+		main.app_reload();
+
+		wait(() => app.ui.minierror.gameObject.activeSelf);
+		engine_loop.run_until(() => false, 0.5f);
+
+		Assert.Equal("boot", SceneManager.GetActiveScene().name);
+		Assert.Equal("CONNECTION ERROR", app.ui.minierror.ErrorText.text);
+
+		game_server = new server(player.replies());
+		app.baseurl = game_server.url;
+
+		app.ui.minierror.Close();
+
+		wait(() => SceneManager.GetActiveScene().name == "scene_main");
 	}
 }
