@@ -56,7 +56,6 @@ public class boot_tests : game_test
 		main.app_reload();
 
 		wait(() => app.ui.minierror.gameObject.activeSelf);
-		engine_loop.run_until(() => false, 0.5f);
 
 		Assert.Equal("boot", SceneManager.GetActiveScene().name);
 		Assert.Equal("CONNECTION ERROR", app.ui.minierror.ErrorText.text);
