@@ -707,20 +707,20 @@ public class app : MonoBehaviour
 
 		// The token change is recorded before the new token is stored, because the comparison
 		// needs the old value.
-		if(json.ContainsKey("apptoken") && json.GetString("apptoken").ToString() != vars.apptoken())
+		if(json.ContainsKey("apptoken") && json.GetString("apptoken") != vars.apptoken())
 		{
 			apptoken_changed = true;
-			vars.apptoken(json.GetString("apptoken").ToString());
+			vars.apptoken(json.GetString("apptoken"));
 		}
 
 		if(json.ContainsKey("username"))
 		{
-			vars.username(json.GetString("username").ToString());
+			vars.username(json.GetString("username"));
 		}
 
 		if(json.ContainsKey("userimage"))
 		{
-			vars.userimage(json.GetString("userimage").ToString());
+			vars.userimage(json.GetString("userimage"));
 		}
 
 		if(json.ContainsKey("admin"))
@@ -792,7 +792,7 @@ public class app : MonoBehaviour
 
 		if(json.ContainsKey("bundle"))
 		{
-			string bundle_version = json.GetString("bundle").ToString();
+			string bundle_version = json.GetString("bundle");
 
 			if(bundle.need_update(bundle_version))
 			{
@@ -1083,11 +1083,11 @@ public class app : MonoBehaviour
 	/// </summary>
 	public static string replace_params(string str, bool urlencode)
 	{
-		str = str.Replace("--username--", helper.urlencode(vars.username() .ToString(), urlencode));
-		str = str.Replace("--userimage--", helper.urlencode(vars.userimage() .ToString(), urlencode));
-		str = str.Replace("--usertoken--", helper.urlencode(vars.usertoken().ToString(), urlencode));
-		str = str.Replace("--platform--" , helper.urlencode(app.AppPlatform().ToString(), urlencode));
-		str = str.Replace("--version--" , helper.urlencode (app.AppVersion ().ToString(), urlencode));
+		str = str.Replace("--username--", helper.urlencode(vars.username(), urlencode));
+		str = str.Replace("--userimage--", helper.urlencode(vars.userimage(), urlencode));
+		str = str.Replace("--usertoken--", helper.urlencode(vars.usertoken(), urlencode));
+		str = str.Replace("--platform--" , helper.urlencode(app.AppPlatform(), urlencode));
+		str = str.Replace("--version--" , helper.urlencode (app.AppVersion (), urlencode));
 		str = str.Replace("--level--"   , helper.urlencode (vars.campaign_level(-1).ToString(), urlencode));
 		str = str.Replace("--wins--"    , helper.urlencode (vars.battle_wins (-1).ToString(), urlencode));
 		str = str.Replace("--loses--"   , helper.urlencode (vars.battle_loses(-1).ToString(), urlencode));
