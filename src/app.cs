@@ -726,7 +726,7 @@ public class app : MonoBehaviour
 		if(json.ContainsKey("admin"))
 		{
 			// Any value other than 1 clears admin.
-			admin = (int) json.GetNumber("admin") == 1 ? true : false;
+			admin = (int) json.GetNumber("admin") == 1;
 		}
 
 		if(json.ContainsKey("permissions"))
@@ -800,7 +800,7 @@ public class app : MonoBehaviour
 
 				// Suspends this response until the bundle download finishes. Everything after this
 				// point, including the callback, waits for it.
-				while(bundle.progress == true)
+				while(bundle.progress)
 				{
 					yield return 0;
 				}
@@ -1118,7 +1118,7 @@ public class app : MonoBehaviour
 	{
 		// Only Finished counts as success. Skipped and Failed both report false, with different
 		// result strings.
-		bool   success = (result == ShowResult.Finished ? true : false);
+		bool   success = result == ShowResult.Finished;
 		string s_result  = "";
 
 		if(result == ShowResult.Finished) { s_result = "finished"; }
