@@ -102,8 +102,8 @@ public class app : MonoBehaviour
 		AudioListener.volume = 0f;
 		// -1 leaves the frame rate at the platform default.
 		Application.targetFrameRate = -1;
-		// -1 is SleepTimeout.NeverSleep, so the screen stays on while the app runs.
-		Screen.sleepTimeout = -1;
+		// The screen stays on while the app runs.
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
 		Resources.UnloadUnusedAssets();
 
