@@ -342,7 +342,7 @@ public class app : MonoBehaviour
 			yield break;
 		}
 
-		admin_log(Time.realtimeSinceStartup.ToString("0.00") + " / app.AppInitFallback" + " / 1");
+		admin_log(Time.realtimeSinceStartup.ToString("0.00") + " / app.AppInitFallback / 1");
 
 		app.AppInit();
 	}
@@ -465,8 +465,6 @@ public class app : MonoBehaviour
 		UnityWebRequest www = (UnityWebRequest) data["www"];
 
 		www.SendWebRequest();
-
-		data["www"] = www;
 
 		return data;
 	}
